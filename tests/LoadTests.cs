@@ -1,5 +1,5 @@
 using System.IO;
-using System.Reflection;
+using BMTrainingResetter.Example;
 using HarmonyLib;
 using Nick;
 using Xunit;
@@ -14,8 +14,7 @@ internal static class Host
     internal static void Load()
     {
         new Harmony("tests").UnpatchAll();
-        // As BepInEx creates the plug-in and Unity calls its private Awake.
-        typeof(Plugin).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new Plugin(), null);
+        Program.Load();
     }
 }
 
