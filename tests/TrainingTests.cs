@@ -89,6 +89,9 @@ public class TrainingTests
 
         HoldTaunt(new TrainingUI(game, input), 60);
         HoldTaunt(ui, 48);
+        input.LastController.TauntHeld = false;
+        ui.UpdateUI();
+        HoldTaunt(ui, 48);
         Assert.Equal(new Vector2(9f, 5f), player.Movement.MovementState.worldPos);
         Assert.Equal(120f, player.Combat.DamageTaken);
 

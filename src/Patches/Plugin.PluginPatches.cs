@@ -83,7 +83,7 @@ internal class TrainingUI_UpdateUI
         if(gameInputState.taunt == GameInputState.btnState.heldOn)
         {
             // Assumes a fixed 60 updates per second, so 0.8 s is about 49 consecutive held
-            // updates; the timer is not cleared on release, so short taps add up.
+            // updates; releasing taunt clears the timer.
             tauntHeldTimer += 1 / 60f;
             if (tauntHeldTimer > 0.8f)
             {
@@ -157,6 +157,10 @@ internal class TrainingUI_UpdateUI
                     }
                 }
             }
+        }
+        else
+        {
+            tauntHeldTimer = 0;
         }
     }
 }
