@@ -132,20 +132,20 @@ internal class TrainingUI_UpdateUI
                             // max 60 gives 60.
                             if (targetPlayer.Context.criticalKOs && agentCombat.lastKOtype != SAEventKO.KO.Final)
                             {
-                                float num = agentCombat.DamageTaken;
-                                num -= agentCombat.CriticalRespawnHeal;
+                                float damage = agentCombat.DamageTaken;
+                                damage -= agentCombat.CriticalRespawnHeal;
 
-                                if (num > agentCombat.CriticalRespawnMaxDamage)
+                                if (damage > agentCombat.CriticalRespawnMaxDamage)
                                 {
-                                    num = agentCombat.CriticalRespawnMaxDamage;
+                                    damage = agentCombat.CriticalRespawnMaxDamage;
                                 }
 
-                                if (num < 0f)
+                                if (damage < 0f)
                                 {
-                                    num = 0f;
+                                    damage = 0f;
                                 }
 
-                                agentCombat.DamageTaken = num;
+                                agentCombat.DamageTaken = damage;
                                 Plugin.LogDebug($"Reset critical KOs-related stuff");
                             }
                             else
